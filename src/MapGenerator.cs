@@ -31,8 +31,8 @@ public class MapGenerator : MonoBehaviour
                 float posY = tileY * tileSize - topRightCornerTileY;
 
                 tile.transform.position = new Vector2(posX, posY);
-                // The integer Random.Range excludes its max, so rotations are only 0, 90 or 180.
-                tile.transform.Rotate(0, 0, Random.Range(0, 3) * 90);
+                // The integer Random.Range excludes its max, so rotations are 0, 90, 180 or 270.
+                tile.transform.Rotate(0, 0, Random.Range(0, 4) * 90);
 				// Reading .material gives each tile its own material instance, so tints do not
 				// spread to other tiles.
 				tileSpriteRenderer.material.color = new Color (Random.Range(0.25f, 0.75f), Random.Range(0.25f, 0.75f), Random.Range(0.25f, 0.75f));

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace MonsterStealth {
+    public class ScoreSystem : MonoBehaviour {
+    }
+}
