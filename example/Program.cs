@@ -44,8 +44,9 @@ static class Program {
         // The guard looks down at the street; the wall can stand between it and the player.
         var guard = Add<EnemySight>("Guard", 7, 5, 0.5f);
         guard.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 180));
-        guard.gameObject.AddComponent<CircleCollider2D>().radius = 7f;
-        guard.GetComponents<CircleCollider2D>()[1].isTrigger = true;
+        var sight = guard.gameObject.AddComponent<CircleCollider2D>();
+        sight.radius = 7f;
+        sight.isTrigger = true;
         Add<CircleCollider2D>("Wall", 8.5f, 2).radius = 0.6f;
 
         var person = Add<Wanderer>("Person", 0, 2, 0.5f);

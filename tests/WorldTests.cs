@@ -43,8 +43,9 @@ public class WorldTests : SceneTest {
 
     static EnemySight Guard() {
         var guard = Body("Guard", 0, 0, 0.3f).AddComponent<EnemySight>();
-        guard.gameObject.AddComponent<CircleCollider2D>().radius = 5f;
-        guard.GetComponents<CircleCollider2D>()[1].isTrigger = true;
+        var sight = guard.gameObject.AddComponent<CircleCollider2D>();
+        sight.radius = 5f;
+        sight.isTrigger = true;
         return guard;
     }
 
