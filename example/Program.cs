@@ -56,6 +56,7 @@ static class Program {
         person.maxStateTime = 3f;
         person.stateChangeChance = 0.05f;
         person.turnDistance = 0.5f;
+        person.turnWidth = 0.3f;
         person.minWalkStraightTime = 1f;
         person.maxWalkStraightTime = 2f;
         person.turnChance = 0.05f;

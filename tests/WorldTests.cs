@@ -120,6 +120,7 @@ public class WorldTests : SceneTest {
         var wanderer = Body("Person", 0, 0, 0.2f).AddComponent<Wanderer>();
         wanderer.minStateTime = wanderer.maxStateTime = 0.1f;
         wanderer.turnDistance = 0.5f;
+        wanderer.turnWidth = 0.3f;
         wanderer.minWalkStraightTime = wanderer.maxWalkStraightTime = maxWalkStraightTime;
         foreach (var (x, y) in walls) {
             Body("Wall", x, y, 0.2f);

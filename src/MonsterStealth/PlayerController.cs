@@ -217,8 +217,8 @@ namespace MonsterStealth {
         }
 
         private void CancelTransform () {
-            // Runs when human, or whenever energy is at or below the minimum.
-            if (_transformedIntoHuman || energyBar.ValueF <= energyBar.valueMin) {
+            // Reverting is ignored if already a monster.
+            if (_transformedIntoHuman) {
                 _transformedIntoHuman = false;
                 _animator.SetTrigger("Transform");
                 if (_transformToMonster != null) {

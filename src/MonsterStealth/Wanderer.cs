@@ -100,9 +100,9 @@ public class Wanderer : MonoBehaviour {
                 bool openRight = false;
                 bool openDown = false;
                 bool openLeft = false;
-                // The cast box is 0.3 by 0.3 world units with no rotation. turnDistance, kept to
-                // 0..1 by its Range, is how far it sweeps.
-                Vector2 e = new Vector2( 0.3f, 0.3f );
+                // The cast box is turnWidth by turnWidth world units with no rotation. turnDistance,
+                // kept to 0..1 by its Range, is how far it sweeps.
+                Vector2 e = new Vector2( turnWidth, turnWidth );
                 //Raycasting for altered paths
                 RaycastHit2D[] hitsUp = Physics2D.BoxCastAll(transform.position, e, 0, Vector2.up, turnDistance);
                 ArrayList hitsUpFiltered = new ArrayList();
