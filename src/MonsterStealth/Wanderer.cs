@@ -96,16 +96,16 @@ public class Wanderer : MonoBehaviour {
                 }
                 // Each flag is set when at least one solid collider, other than this object's own,
                 // lies within turnDistance on that side.
-                bool openUp = false;
-                bool openRight = false;
-                bool openDown = false;
-                bool openLeft = false;
+                bool blockedUp = false;
+                bool blockedRight = false;
+                bool blockedDown = false;
+                bool blockedLeft = false;
                 // The cast box is turnWidth by turnWidth world units with no rotation. turnDistance,
                 // kept to 0..1 by its Range, is how far it sweeps.
-                Vector2 e = new Vector2( turnWidth, turnWidth );
+                Vector2 castSize = new Vector2( turnWidth, turnWidth );
                 //Raycasting for altered paths
-                RaycastHit2D[] hitsUp = Physics2D.BoxCastAll(transform.position, e, 0, Vector2.up, turnDistance);
-                ArrayList hitsUpFiltered = new ArrayList();
+                RaycastHit2D[] hitsUp = Physics2D.BoxCastAll(transform.position, castSize, 0, Vector2.up, turnDistance);
+                ArrayList hitsFiltered = new ArrayList();
                 for (var i = 0; i < hitsUp.Length; i++) {
                     // BoxCastAll also returns this object's own collider, because the box starts
                     // on it.
@@ -116,15 +116,15 @@ public class Wanderer : MonoBehaviour {
                     if (hitsUp[i].collider.isTrigger) {
                         continue;
                     }
-                    hitsUpFiltered.Add(hitsUp[i]);
+                    hitsFiltered.Add(hitsUp[i]);
                 }
-                if (hitsUpFiltered.Count > 0) {
-                    openUp = true;
+                if (hitsFiltered.Count > 0) {
+                    blockedUp = true;
                 }
-                RaycastHit2D[] hitsRight = Physics2D.BoxCastAll(transform.position, e, 0f, Vector2.right, turnDistance);
+                RaycastHit2D[] hitsRight = Physics2D.BoxCastAll(transform.position, castSize, 0f, Vector2.right, turnDistance);
                 // The same list is refilled for each side, so each count covers only the cast just
                 // made.
-                hitsUpFiltered = new ArrayList();
+                hitsFiltered = new ArrayList();
                 for (var i = 0; i < hitsRight.Length; i++) {
                     if (hitsRight[i].collider.gameObject == gameObject) {
                         continue;
@@ -132,13 +132,13 @@ public class Wanderer : MonoBehaviour {
                     if (hitsRight[i].collider.isTrigger) {
                         continue;
                     }
-                    hitsUpFiltered.Add(hitsRight[i]);
+                    hitsFiltered.Add(hitsRight[i]);
                 }
-                if (hitsUpFiltered.Count > 0) {
-                    openRight = true;
+                if (hitsFiltered.Count > 0) {
+                    blockedRight = true;
                 }
-                RaycastHit2D[] hitsDown = Physics2D.BoxCastAll(transform.position, e, 0, Vector2.down, turnDistance);
-                hitsUpFiltered = new ArrayList();
+                RaycastHit2D[] hitsDown = Physics2D.BoxCastAll(transform.position, castSize, 0, Vector2.down, turnDistance);
+                hitsFiltered = new ArrayList();
                 for (var i = 0; i < hitsDown.Length; i++) {
                     if (hitsDown[i].collider.gameObject == gameObject) {
                         continue;
@@ -146,13 +146,13 @@ public class Wanderer : MonoBehaviour {
                     if (hitsDown[i].collider.isTrigger) {
                         continue;
                     }
-                    hitsUpFiltered.Add(hitsDown[i]);
+                    hitsFiltered.Add(hitsDown[i]);
                 }
-                if (hitsUpFiltered.Count > 0) {
-                    openDown = true;
+                if (hitsFiltered.Count > 0) {
+                    blockedDown = true;
                 }
-                RaycastHit2D[] hitsLeft = Physics2D.BoxCastAll(transform.position, e, 0f, Vector2.left, turnDistance);
-                hitsUpFiltered = new ArrayList();
+                RaycastHit2D[] hitsLeft = Physics2D.BoxCastAll(transform.position, castSize, 0f, Vector2.left, turnDistance);
+                hitsFiltered = new ArrayList();
                 for (var i = 0; i < hitsLeft.Length; i++) {
                     if (hitsLeft[i].collider.gameObject == gameObject) {
                         continue;
@@ -160,34 +160,34 @@ public class Wanderer : MonoBehaviour {
                     if (hitsLeft[i].collider.isTrigger) {
                         continue;
                     }
-                    hitsUpFiltered.Add(hitsLeft[i]);
+                    hitsFiltered.Add(hitsLeft[i]);
                 }
-                if (hitsUpFiltered.Count > 0) {
-                    openLeft = true;
+                if (hitsFiltered.Count > 0) {
+                    blockedLeft = true;
                 }
                 switch (direction) {
                     case Direction.UP:
                         // A turn happens when the facing side is flagged or the straight-walk
                         // timer calls for one. Either way it also resets that timer.
-                        if (openUp || turn) {
+                        if (blockedUp || turn) {
                             timeWalkingStraight = 0;
                             // The new heading is picked from the two sides across the current one.
                             // If both are flagged it reverses. If one is flagged it heads to the
                             // other side. If neither is flagged it picks either side at random.
-                            if (openLeft && openRight) {
+                            if (blockedLeft && blockedRight) {
                                 direction = Direction.DOWN;
                                 animator.SetTrigger("WalkDown");
-                            } else if (openLeft) {
+                            } else if (blockedLeft) {
                                 direction = Direction.RIGHT;
                                 animator.SetTrigger("WalkRight");
-                            } else if (openRight) {
+                            } else if (blockedRight) {
                                 direction = Direction.LEFT;
                                 animator.SetTrigger("WalkLeft");
                             } else {
                                 // Random.Range with int arguments excludes the upper bound, so
                                 // this yields 0 or 1.
-                                int rlroll = UnityEngine.Random.Range(0, 2);
-                                if (rlroll == 0) {
+                                int sideRoll = UnityEngine.Random.Range(0, 2);
+                                if (sideRoll == 0) {
                                     direction = Direction.RIGHT;
                                     animator.SetTrigger("WalkRight");
                                 } else {
@@ -198,20 +198,20 @@ public class Wanderer : MonoBehaviour {
                         }
                         break;
                     case Direction.RIGHT:
-                        if (openRight || turn) {
+                        if (blockedRight || turn) {
                             timeWalkingStraight = 0;
-                            if (openUp && openDown) {
+                            if (blockedUp && blockedDown) {
                                 direction = Direction.LEFT;
                                 animator.SetTrigger("WalkLeft");
-                            } else if (openUp) {
+                            } else if (blockedUp) {
                                 direction = Direction.DOWN;
                                 animator.SetTrigger("WalkDown");
-                            } else if (openDown) {
+                            } else if (blockedDown) {
                                 direction = Direction.UP;
                                 animator.SetTrigger("WalkUp");
                             } else {
-                                int rlroll = UnityEngine.Random.Range(0, 2);
-                                if (rlroll == 0) {
+                                int sideRoll = UnityEngine.Random.Range(0, 2);
+                                if (sideRoll == 0) {
                                     direction = Direction.UP;
                                     animator.SetTrigger("WalkUp");
                                 } else {
@@ -222,20 +222,20 @@ public class Wanderer : MonoBehaviour {
                         }
                         break;
                     case Direction.DOWN:
-                        if (openDown || turn) {
+                        if (blockedDown || turn) {
                             timeWalkingStraight = 0;
-                            if (openLeft && openRight) {
+                            if (blockedLeft && blockedRight) {
                                 direction = Direction.UP;
                                 animator.SetTrigger("WalkUp");
-                            } else if (openLeft) {
+                            } else if (blockedLeft) {
                                 direction = Direction.RIGHT;
                                 animator.SetTrigger("WalkRight");
-                            } else if (openRight) {
+                            } else if (blockedRight) {
                                 direction = Direction.LEFT;
                                 animator.SetTrigger("WalkLeft");
                             } else {
-                                int lrroll = UnityEngine.Random.Range(0, 2);
-                                if (lrroll == 0) {
+                                int sideRoll = UnityEngine.Random.Range(0, 2);
+                                if (sideRoll == 0) {
                                     direction = Direction.RIGHT;
                                     animator.SetTrigger("WalkRight");
                                 } else {
@@ -246,20 +246,20 @@ public class Wanderer : MonoBehaviour {
                         }
                         break;
                     case Direction.LEFT:
-                        if (openLeft || turn) {
+                        if (blockedLeft || turn) {
                             timeWalkingStraight = 0;
-                            if (openUp && openDown) {
+                            if (blockedUp && blockedDown) {
                                 direction = Direction.RIGHT;
                                 animator.SetTrigger("WalkRight");
-                            } else if (openUp) {
+                            } else if (blockedUp) {
                                 direction = Direction.DOWN;
                                 animator.SetTrigger("WalkDown");
-                            } else if (openDown) {
+                            } else if (blockedDown) {
                                 direction = Direction.UP;
                                 animator.SetTrigger("WalkUp");
                             } else {
-                                int rlroll = UnityEngine.Random.Range(0, 2);
-                                if (rlroll == 0) {
+                                int sideRoll = UnityEngine.Random.Range(0, 2);
+                                if (sideRoll == 0) {
                                     direction = Direction.UP;
                                     animator.SetTrigger("WalkUp");
                                 } else {
