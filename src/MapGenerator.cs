@@ -25,7 +25,6 @@ public class MapGenerator : MonoBehaviour
                 var tile = Instantiate<GameObject>(tilePrefabs[prefabIndex]);
                 tile.transform.parent = tileBucket.transform;
                 var tileSpriteRenderer = tile.GetComponent<SpriteRenderer>();
-                Rect tileRect = tileSpriteRenderer.sprite.rect;
 
                 float posX = tileX * tileSize - topRightCornerTileX;
                 float posY = tileY * tileSize - topRightCornerTileY;

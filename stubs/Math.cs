@@ -121,9 +121,6 @@ namespace UnityEngine {
         public static Color blue => new Color(0, 0, 1);
     }
 
-    public struct Rect {
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute {
         public RangeAttribute(float min, float max) {

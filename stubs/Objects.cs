@@ -148,10 +148,6 @@ namespace UnityEngine {
         public void PlayOneShot(AudioClip clip) => Played.Add(clip);
     }
 
-    public class Sprite : Object {
-        public Rect rect { get; }
-    }
-
     public class Material : Object {
         internal SpriteRenderer owner;
 
@@ -160,8 +156,6 @@ namespace UnityEngine {
 
     public class SpriteRenderer : Component {
         Material ownMaterial;
-
-        public Sprite sprite { get; set; }
 
         /// <summary>
         /// Each renderer gets its own copy the first time it reads its material, clones included.

@@ -26,7 +26,7 @@ public class WorldTests : SceneTest {
         map.tilePrefabs = new[] { "Road", "Grass" }.Select(name => {
             var prefab = new GameObject(name);
             prefab.transform.localScale = new Vector3(2, 2, 1);
-            prefab.AddComponent<SpriteRenderer>().sprite = new Sprite();
+            prefab.AddComponent<SpriteRenderer>();
             return prefab;
         }).ToArray();
         Host.Run(1);
