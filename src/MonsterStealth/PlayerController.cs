@@ -186,10 +186,10 @@ namespace MonsterStealth {
             // direction when the stick is released. Without a gamepad, the aim points from the
             // player's screen position to the cursor.
             if (isGamepadConnected) {
-                if ((Mathf.Abs (value.x) > 0.0d)) {
+                if (Mathf.Abs (value.x) > 0) {
                     _rotationVector.x = value.x;
                 }
-                if (Mathf.Abs (value.y) > 0.0d) {
+                if (Mathf.Abs (value.y) > 0) {
                     _rotationVector.y = value.y;
                 }
             } else {
