@@ -10,9 +10,9 @@ public class RandomStart : MonoBehaviour
 	void Awake () {
 		// The integer Random.Range excludes its max, giving 1 to 4. Exactly one tile is activated,
 		// and the others are left as they are.
-		int x = Random.Range (1,5);
+		int tileNumber = Random.Range (1,5);
 
-		switch(x)
+		switch(tileNumber)
 		{
 			case 1:
             	cityTile01.SetActive (true);
